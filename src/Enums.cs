@@ -1,0 +1,27 @@
+using UnityEngine;
+
+
+//Actual enums begin here
+public enum TrafficDirection
+{
+	/// <summary>
+	/// Which direction traffic may go through an intersection; Block stops it.
+	/// </summary>
+	Horizontal,
+	Vertical,
+	Block
+}
+
+/// <summary>
+/// Every Add type has a Remove type; the crim events have none.
+/// </summary>
+public enum UIEventType
+{
+    BlockedIntersection,
+    RemoveBlockedIntersection,
+    AngryCars,
+    RemoveAngryCars,
+    CapturedCrim,
+    EnteringCrim,
+    EscapedCrim
+}
