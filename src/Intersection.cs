@@ -1,16 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// Describes the type of traffic permitted to flow along the intersection at the current moment.
-/// </summary>
-public enum TrafficDirection
-{
-    Horizontal = 0,   // East-West pointing
-    Vertical = 1,  // North-South pointing
-    Block = 2   // Horizontal and Vertical both restricted, Disaster assumed.
-}
-
-/// <summary>
 /// Holds the light cycle of one crossing; while blocked the timer is frozen and the direction stays
 /// Block until the next toggle.
 /// </summary>
