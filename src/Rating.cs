@@ -149,6 +149,10 @@ public class Rating : MonoBehaviour {
     }
 
     public void CarLeftRatingGain() {
+        mRating += mRatingGainOnCarLeave;
+        if (mRating > maxRating) {
+            mRating = maxRating;
+        }
     }
 
     /// <summary>

@@ -168,10 +168,9 @@ public class Road : MonoBehaviour {
         {
             angerTicker -= Time.deltaTime;
         }
-        else
+        else if (angry)
         {
-            // Runs every frame while the ticker is zero or less, so the appeased event and call
-            // repeat each frame.
+            // Runs once, on the frame the ticker runs out while the road is angry.
             angry = false;
             UIEvent eventN;
             eventN.type = UIEventType.RemoveAngryCars;

@@ -31,8 +31,6 @@ public class Score : MonoBehaviour {
     /// </summary>
     public void CarExited() {
         mScore += mScorePerCar;
-        // CarLeftRatingGain has an empty body, so a car leaving changes only the score, not the
-        // rating.
         mRating.CarLeftRatingGain();
     }
 
