@@ -56,16 +56,19 @@ namespace UnityEngine {
 			return prefab;
 		}
 
-		static List<MonoBehaviour> Behaviours () {
-			List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
-			foreach (GameObject obj in mObjects.ToArray ()) {
+		/// <summary>
+		/// The components of that kind on the live objects, as they are now.
+		/// </summary>
+		internal static List<T> Components<T> () where T : Component {
+			List<T> found = new List<T> ();
+			foreach (GameObject obj in mObjects) {
 				foreach (Component component in obj.mComponents) {
-					if (component is MonoBehaviour) {
-						behaviours.Add ((MonoBehaviour)component);
+					if (component is T) {
+						found.Add ((T)component);
 					}
 				}
 			}
-			return behaviours;
+			return found;
 		}
 
 		/// <summary>
@@ -80,15 +83,15 @@ namespace UnityEngine {
 			bool starting = true;
 			while (starting) {
 				starting = false;
-				foreach (MonoBehaviour behaviour in Behaviours ()) {
+				foreach (MonoBehaviour behaviour in Components<MonoBehaviour> ()) {
 					if (!behaviour.mStarted) {
 						behaviour.mStarted = starting = true;
 						behaviour.Send ("Start");
 					}
 				}
 			}
-			foreach (MonoBehaviour behaviour in Behaviours ()) {
-				if (behaviour.enabled && !behaviour.gameObject.mDestroyed) {
+			foreach (MonoBehaviour behaviour in Components<MonoBehaviour> ()) {
+				if (behaviour.enabled) {
 					behaviour.Send ("Update");
 				}
 			}
@@ -98,7 +101,7 @@ namespace UnityEngine {
 			mCoroutines.RemoveAll (c => c.done);
 			CheckTriggers ();
 			mGUI.Clear ();
-			foreach (MonoBehaviour behaviour in Behaviours ()) {
+			foreach (MonoBehaviour behaviour in Components<MonoBehaviour> ()) {
 				if (behaviour.enabled && behaviour.mStarted) {
 					behaviour.Send ("OnGUI");
 				}
@@ -124,23 +127,11 @@ namespace UnityEngine {
 			mObjects.Remove (gameObject);
 		}
 
-		internal static List<Collider> Colliders () {
-			List<Collider> colliders = new List<Collider> ();
-			foreach (GameObject obj in mObjects) {
-				foreach (Component component in obj.mComponents) {
-					if (component is Collider) {
-						colliders.Add ((Collider)component);
-					}
-				}
-			}
-			return colliders;
-		}
-
 		/// <summary>
 		/// When two colliders, one a trigger, start to overlap, both objects' scripts hear of it.
 		/// </summary>
 		static void CheckTriggers () {
-			List<Collider> colliders = Colliders ();
+			List<Collider> colliders = Components<Collider> ();
 			HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)> ();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {

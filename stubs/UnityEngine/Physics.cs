@@ -30,7 +30,7 @@ namespace UnityEngine {
 		public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = -1) {
 			hitInfo = new RaycastHit ();
 			Vector3 dir = direction.normalized;
-			foreach (Collider collider in Engine.Colliders ()) {
+			foreach (Collider collider in Engine.Components<Collider> ()) {
 				float radius = collider.worldRadius;
 				Vector3 offset = origin - collider.transform.position;
 				if ((layerMask & (1 << collider.gameObject.layer)) == 0 || offset.sqrMagnitude <= radius * radius) {

@@ -67,12 +67,11 @@ namespace UnityEngine {
 		/// </summary>
 		static void Screen () {
 			Console.WriteLine ("level " + Engine.loadedLevel + ", time " + Time.time.ToString ("F1", CultureInfo.InvariantCulture));
-			foreach (GameObject view in Engine.mObjects.ToArray ()) {
-				Camera camera = view.camera;
-				if (camera == null || !camera.enabled) {
+			foreach (Camera camera in Engine.Components<Camera> ()) {
+				if (!camera.enabled) {
 					continue;
 				}
-				Console.WriteLine ("camera " + view.name);
+				Console.WriteLine ("camera " + camera.name);
 				foreach (GameObject obj in Engine.mObjects) {
 					Renderer renderer = obj.renderer;
 					Light light = obj.light;

@@ -11,14 +11,7 @@ namespace UnityEngine {
 		public float fieldOfView = 60f;
 
 		public static Camera main {
-			get {
-				foreach (GameObject obj in Engine.mObjects) {
-					if (obj.tag == "MainCamera" && obj.camera != null && obj.camera.enabled) {
-						return obj.camera;
-					}
-				}
-				return null;
-			}
+			get { return Engine.Components<Camera> ().Find (c => c.tag == "MainCamera" && c.enabled); }
 		}
 
 		float pixelsPerUnit { get { return Screen.height / 2f / System.MathF.Tan (fieldOfView * Mathf.Deg2Rad / 2); } }
