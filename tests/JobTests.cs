@@ -13,8 +13,8 @@ public class JobTests : Playing {
 		float lowest = 1, highestAfter = 0;
 		for (int i = 0; i < 240; i++) {
 			Engine.Frame ();
-			lowest = Mathf.Abs (material.color.a) < lowest ? material.color.a : lowest;
-			highestAfter = lowest < 0.55f && material.color.a > highestAfter ? material.color.a : highestAfter;
+			lowest = System.Math.Min (lowest, material.color.a);
+			highestAfter = lowest < 0.55f ? System.Math.Max (highestAfter, material.color.a) : 0;
 		}
 		Assert.InRange (lowest, 0.48f, 0.52f);
 		Assert.InRange (highestAfter, 0.97f, 1.01f);
@@ -92,7 +92,6 @@ public class JobTests : Playing {
 		Assert.Equal (Color.red.ToString (), crossing.light.color.ToString ());
 		Assert.True (GameObject.Find ("Block Icon(Clone)").transform.position == crossing.transform.position);
 		Assert.Equal (1, Count ("sound Click on _InputManager"));
-		crossing.mTrafficDirection = TrafficDirection.Block;
 		manager.SpawnCar (Find<Intersection> ("Exit 0,1"));
 		manager.SpawnCar (Find<Intersection> ("Exit 1,0"));
 		Engine.Run (4);
