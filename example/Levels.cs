@@ -156,27 +156,34 @@ public static class Levels {
 		Intersection[,] nodes = new Intersection[4, 4];
 		for (int x = 0; x < 4; x++) {
 			for (int z = 0; z < 4; z++) {
-				bool outerX = x == 0 || x == 3, outerZ = z == 0 || z == 3;
+				bool outerX = x == 0 || x == 3, outerZ = z == 0 || z == 3, exit = outerX || outerZ;
 				if (outerX && outerZ) {
 					continue;
 				}
-				GameObject obj = Solid (Make ((outerX || outerZ ? "Exit " : "Crossing ") + x + "," + z, new Vector3 (x * 20 - 30, 0, z * 20 - 30), "Intersection"), 1.5f, Color.white);
+				GameObject obj = Solid (Make ((exit ? "Exit " : "Crossing ") + x + "," + z, new Vector3 (x * 20 - 30, 0, z * 20 - 30), "Intersection"), 1.5f, Color.white);
 				obj.layer = 8;
 				nodes [x, z] = obj.AddComponent<Intersection> ();
-				nodes [x, z].mIsExitPoint = outerX || outerZ;
-				nodes [x, z].mConnection = new Road[outerX || outerZ ? 1 : 4];
+				nodes [x, z].mIsExitPoint = exit;
+				nodes [x, z].mConnection = new Road[exit ? 1 : 4];
 			}
 		}
 		for (int x = 0; x < 4; x++) {
 			for (int z = 0; z < 4; z++) {
-				if (x < 3 && nodes [x, z] != null && nodes [x + 1, z] != null && !(nodes [x, z].mIsExitPoint && nodes [x + 1, z].mIsExitPoint)) {
+				if (x < 3 && Joined (nodes [x, z], nodes [x + 1, z])) {
 					BuildRoad (nodes [x, z], 0, nodes [x + 1, z], 2, asphalt);
 				}
-				if (z < 3 && nodes [x, z] != null && nodes [x, z + 1] != null && !(nodes [x, z].mIsExitPoint && nodes [x, z + 1].mIsExitPoint)) {
+				if (z < 3 && Joined (nodes [x, z], nodes [x, z + 1])) {
 					BuildRoad (nodes [x, z], 1, nodes [x, z + 1], 3, asphalt);
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// Neighbours are joined by a road unless one is missing or both are exits.
+	/// </summary>
+	static bool Joined (Intersection a, Intersection b) {
+		return a != null && b != null && !(a.mIsExitPoint && b.mIsExitPoint);
 	}
 
 	/// <summary>
