@@ -130,9 +130,8 @@ public class Rating : MonoBehaviour {
 
         // convert the world position to a screen position
         Vector3 screenPosition = m_camera.WorldToScreenPoint(_pos);
-        // WorldToScreenPoint has y going up while GUI has y going down, so the marker starts
-        // flipped vertically.
-        toSpawn.m_position = new Vector2(screenPosition.x,screenPosition.y);
+        // WorldToScreenPoint has y going up while GUI has y going down, so flip it
+        toSpawn.m_position = new Vector2(screenPosition.x,Screen.height - screenPosition.y);
 
         // set the score
         toSpawn.m_score = _score;

@@ -190,7 +190,11 @@ public class JobTests : Playing {
 		Assert.Contains (Engine.mGUI, d => d.StartsWith ("label \"Mayor Rating: \""));
 		int shown = Rating ();
 		Assert.Equal (rating.mStartRating, shown);
-		rating.SpawnScore (Vector3.zero, false, -2);
+		Vector3 road = OnScreen ("Road Exit 1,0 to Crossing 1,1");
+		rating.SpawnScore (GameObject.Find ("Road Exit 1,0 to Crossing 1,1").transform.position, false, -2);
+		Engine.Frame ();
+		Vector2 first = Vector2.Lerp (new Vector2 (road.x, Screen.height - road.y), rating.m_interfaceDest, rating.m_uiSpeed * Engine.step);
+		Assert.Contains ("label \"-2\" " + new Rect (first.x + 20, first.y, 25, 25), Engine.mGUI);
 		Engine.Run (1);
 		string marker = Engine.mGUI.Find (d => d.StartsWith ("label \"-2\""));
 		Assert.StartsWith ("label \"-2\" (x:612, y:0", marker);
