@@ -29,7 +29,8 @@ public class CameraController : MonoBehaviour {
 
 		Vector3 newCamPos = transform.position;
 		
-		// The edge band is 1% of the screen width, e.g. 10 pixels on a 1000-pixel-wide screen.
+		// The edge band is 1% of the screen width, or of its height at the top and bottom, e.g. 10
+		// pixels on a 1000-pixel-wide screen.
 		if ( Input.mousePosition.x <= 0 + Screen.width * 0.01f || Input.GetAxis("Horizontal") < 0)
 	 	{
 	 		if ( newCamPos.x > mMinWidth )
@@ -41,7 +42,7 @@ public class CameraController : MonoBehaviour {
 				newCamPos.x += mScrollSpeed * Time.deltaTime;
 	 	}
 	 	
-	 	if ( Input.mousePosition.y <= 0 + Screen.width * 0.01f || Input.GetAxis("Vertical") < 0)
+	 	if ( Input.mousePosition.y <= 0 + Screen.height * 0.01f || Input.GetAxis("Vertical") < 0)
 	 	{
 	 		if ( newCamPos.z > mMinHeight )
 				newCamPos.z -= mScrollSpeed * Time.deltaTime;

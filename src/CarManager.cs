@@ -129,10 +129,10 @@ public class CarManager : MonoBehaviour
 
 						RaycastHit hit = new RaycastHit ();
 						// A car that spawns overlapping another within its own length is removed
-						// immediately.
+						// immediately, with no exit reported.
 						if (Physics.Raycast (cac.transform.position, cac.transform.forward, out hit, cac.renderer.GetComponent<MeshFilter> ().mesh.bounds.size.z)) {
 								if (hit.collider.tag == "Car" || hit.collider.tag == "Police" || hit.collider.tag == "Criminal") {
-										DestroyCar (cac);
+										RemoveCar (cac);
 								}
 						}
 				}
@@ -154,8 +154,8 @@ public class CarManager : MonoBehaviour
 				ui.LogEvent(eve);
 				
 				int randomSpawn = Random.Range (0, mSpawnPoints.Count);
-				// Needs at least two spawn points, or this loop never ends.
-				while (mSpawnPoints[randomSpawn] == intersectionToSpawnAt) {
+				// Another spawn point is the destination; with only one, the criminal heads back to it.
+				while (mSpawnPoints.Count > 1 && mSpawnPoints[randomSpawn] == intersectionToSpawnAt) {
 						randomSpawn = Random.Range(0, mSpawnPoints.Count);
 				}
 				
@@ -174,9 +174,14 @@ public class CarManager : MonoBehaviour
 						newPolice.GetComponent<PoliceCar> ().m_road = roadTaken;
 						newPolice.GetComponent<PoliceCar> ().targetEnemy = newCriminal.GetComponent<EnemyCar> ();
 						
-						currentChases++;
-						
 						PlayChaseAlert (newPolice.transform.position);
+
+						// the chase, counted when it was scheduled, is on until the criminal is caught
+						// or escapes
+						while (newCriminal != null) {
+								yield return null;
+						}
+						currentChases--;
 
 				} else {
 						// criminal escaped in between, no need to spawn police car anymore
@@ -196,12 +201,20 @@ public class CarManager : MonoBehaviour
 		}
 		
 		/// <summary>
-		/// Every removal lowers both the chase and car counts and reports an exit to the score.
+		/// A car leaving at an exit lowers the car count and reports an exit to the score.
 		/// </summary>
 		public void DestroyCar (GameObject car) {
-				currentChases--;
 				Destroy (car);
 				currCarCount--;
 				mScore.CarExited();
+		}
+
+		/// <summary>
+		/// Takes a car that did not leave off its road and the car count, with no exit reported.
+		/// </summary>
+		public void RemoveCar (GameObject car) {
+				car.GetComponent<Car> ().m_road.RemoveCar (car);
+				Destroy (car);
+				currCarCount--;
 		}
 }

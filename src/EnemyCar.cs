@@ -145,7 +145,7 @@ void OnGUI() {
 			
 			Vector3 direction = m_Curve.GetPosition(m_Position) + transform.right*laneWidth + displacement - transform.position;
 			transform.Translate(direction.normalized * m_Speed, Space.World);
-			transform.LookAt(m_Curve.GetPosition(m_Position + 0.01f)	+ transform.right * laneWidth+ displacement);
+			transform.LookAt(m_Curve.GetPosition(m_Position - 0.01f)	+ transform.right * laneWidth+ displacement);
 
 			//If position is smaller than 0, get new crossroad
 			if(m_Position <= 0){

@@ -36,7 +36,7 @@ public class InputManager : MonoBehaviour {
 		click = gameObject.GetComponent<AudioSource>();
 
 		//Sets the volume
-		click.volume = 0.75f;
+		click.volume = clickVolume;
 
 		// Finds the sound manager component to manage the sound
 		soundMngr = GameObject.FindGameObjectWithTag("SoundManager").GetComponent<SoundManager>();

@@ -74,8 +74,8 @@ public class PoliceCar : MonoBehaviour {
 		// Creates the explosion
 		Instantiate (mExplosion, _other.transform.position, Quaternion.identity);
 
-		// Destroys the colliding car
-        Destroy(_other);
+		// Destroys the colliding car, taking it off its road and the car count
+        GameObject.Find("_CarManager").GetComponent<CarManager>().RemoveCar(_other);
 
         // slowdown the car due to explosion
 		m_Speed = m_Speed / 2;
@@ -179,7 +179,7 @@ public class PoliceCar : MonoBehaviour {
 
             Vector3 offset = (m_Curve.GetPosition(m_Position) + (transform.right * laneWidth) + displacement) - transform.position;
             transform.Translate(offset.normalized * m_Speed, Space.World);
-            transform.LookAt(m_Curve.GetPosition(m_Position + 0.01f) + (transform.right * laneWidth) + displacement);
+            transform.LookAt(m_Curve.GetPosition(m_Position - 0.01f) + (transform.right * laneWidth) + displacement);
 
             // if we have passed the end of one curve, switch
             if (m_Position <= 0.0f) {

@@ -30,11 +30,8 @@ public class Road : MonoBehaviour {
 	public float minPitch = 0.9f;			// Min pitch of the car horn
 	public float maxPitch = 1.1f;			// Max pitch of the car horn
 	public float hornVolume = 0.5f;			// The absolute volume of the car horn
-	public float maxHornDistance = 20f;		// Max distance the car horn can be heard
-	/// <summary>
-	/// Min is set larger than max here and both are applied to the source as they are.
-	/// </summary>
-	public float minHornDistance = 50f;		// Min distance the horn can be heard
+	public float maxHornDistance = 50f;		// Max distance the car horn can be heard
+	public float minHornDistance = 20f;		// Min distance the horn can be heard
 
 	public AudioReverbFilter reverb;
 
@@ -154,9 +151,10 @@ public class Road : MonoBehaviour {
 	// Update is called once per frame
 	void Update() {
 
-		// Resets the volume each frame; the random volume below only lasts for the frame it is
-		// set.
-		carHonkSource.volume = hornVolume;
+		// Resets the volume while no horn plays, so a honk keeps its random volume below.
+		if (!carHonkSource.isPlaying) {
+			carHonkSource.volume = hornVolume;
+		}
 
         // If the roads is really busy for too long
         if (mCarCount > angerLimit)

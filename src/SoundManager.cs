@@ -54,11 +54,11 @@ public class SoundManager : MonoBehaviour {
 	private bool CanPlayVoice ()
 	{
 		bool returnVal = false;
-		// Range(0,100) gives 0 to 99, so with 50 the check passes for 0 to 50, which is 51 of 100
+		// Range(0,100) gives 0 to 99, so with 50 the check passes for 0 to 49, which is 50 of 100
 		// rolls.
 		int num = Random.Range(0,100);
 
-		if(num <= percentForVoiceOver)
+		if(num < percentForVoiceOver)
 		{
 			returnVal = true;
 		}

@@ -76,6 +76,11 @@ public class JobTests : Playing {
 		Score score = Find<Score> ("Score");
 		int rating = Rating ();
 		manager.SpawnCar (Find<Intersection> ("Exit 3,1"));
+		GameObject.FindGameObjectWithTag ("Car").transform.position += Vector3.forward * 0.8f;
+		manager.SpawnCar (Find<Intersection> ("Exit 3,1"));
+		Engine.Frame ();
+		Assert.Equal (0, score.mScore);
+		Assert.Equal (1, Find<Road> ("Road Crossing 2,1 to Exit 3,1").mCarCount);
 		RunUntil (() => score.mScore != 0, 60);
 		Assert.Equal (score.mScorePerCar, score.mScore);
 		Assert.Equal (rating + Find<Rating> ("Score").mRatingGainOnCarLeave, Rating ());
@@ -136,6 +141,7 @@ public class JobTests : Playing {
 		Assert.Null (GameObject.Find ("Police(Clone)"));
 		Assert.NotNull (GameObject.Find ("ExplosionFX(Clone)"));
 		Assert.Single (GameObject.FindGameObjectsWithTag ("Car"));
+		Assert.Equal (1, Find<Road> ("Road Crossing 2,1 to Exit 3,1").mCarCount);
 		Assert.NotNull (GameObject.Find ("Caught Icon(Clone)"));
 		Assert.Equal (1, Count ("sound CrimCapture"));
 		Assert.Equal (rating + 5, Rating ());

@@ -99,6 +99,40 @@ public class RuleTests : Playing {
 		Assert.InRange (GameObject.FindGameObjectsWithTag ("Car") [^1].transform.position.z, -15.5f, -11.5f);
 	}
 
+	/// <summary>
+	/// With room for one chase, cars leaving let no second one in, and the next comes once the
+	/// criminal is gone; in a city with one exit, the criminal heads back to it.
+	/// </summary>
+	[Fact]
+	public void ChasesComeOneAtATimeWhateverCarsLeaveAndOneExitIsEnough () {
+		Engine.LoadLevel ("MegaCity");
+		CarManager manager = Find<CarManager> ("_CarManager");
+		manager.minCarsToSpawnAtStartPerIntersection = manager.maxCarsToSpawnAtStartPerIntersection = 0;
+		manager.mSpawnRate = 120;
+		manager.maxChases = 1;
+		manager.minTimeBetweenChases = manager.maxTimeBetweenChases = 1;
+		GameObject criminal = null;
+		int most = 0, chases = 0;
+		for (int i = 0; i < 90 / Engine.step; i++) {
+			Engine.Frame ();
+			GameObject[] criminals = GameObject.FindGameObjectsWithTag ("Criminal");
+			most = System.Math.Max (most, criminals.Length);
+			chases += criminals.Length > 0 && criminals [0] != criminal ? 1 : 0;
+			criminal = criminals.Length > 0 ? criminals [0] : criminal;
+		}
+		Assert.Equal (1, most);
+		Assert.True (chases >= 2);
+		Engine.LoadLevel ("MegaCity");
+		foreach (GameObject crossing in GameObject.FindGameObjectsWithTag ("Intersection")) {
+			crossing.GetComponent<Intersection> ().mIsExitPoint &= crossing.name == "Exit 3,1";
+		}
+		manager = Find<CarManager> ("_CarManager");
+		Engine.Frame ();
+		Intersection exit = Find<Intersection> ("Exit 3,1");
+		Assert.True (System.Threading.Tasks.Task.Run (() => manager.StartCoroutine (manager.SpawnPoliceChase (exit))).Wait (5000));
+		Assert.Same (exit, Find<EnemyCar> ("Criminal(Clone)").m_destination);
+	}
+
 	[Fact]
 	public void TheCityWarnsPastItsThresholdAndAgainOnceItHasCalmed () {
 		QuietCity ();
