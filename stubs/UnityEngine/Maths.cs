@@ -9,8 +9,7 @@ namespace UnityEngine {
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 Lerp (Vector2 a, Vector2 b, float t) {
-			t = Mathf.Clamp01 (t);
-			return new Vector2 (a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+			return new Vector2 (Mathf.Lerp (a.x, b.x, t), Mathf.Lerp (a.y, b.y, t));
 		}
 
 		public static implicit operator Vector2 (Vector3 v) { return new Vector2 (v.x, v.y); }
