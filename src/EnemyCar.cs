@@ -47,7 +47,7 @@ public class EnemyCar : MonoBehaviour
 		mRating = GameObject.FindGameObjectWithTag("Score").GetComponent<Rating>();
 	}
 
-	void MakeShitWork() {
+	void StartFromNearerEnd() {
 		// reverses this certain case -.- if i get it right, the car turns around at dead end, else it wont work.
 		if ( Vector3.Distance(transform.position, m_road.mEnd.transform.position ) < Vector3.Distance(transform.position, m_road.mStart.transform.position ) ) {
 			goingForward = false;
@@ -191,6 +191,6 @@ void OnGUI() {
 		
 		// After a road change, direction and parameter are reset from whichever road end is
 		// nearer.
-		MakeShitWork();
+		StartFromNearerEnd();
 	}
 }

@@ -165,8 +165,8 @@ public class PoliceCar : MonoBehaviour {
                         
             // if we have passed the end of one curve, switch
             if (m_Position >= 1.0f) {
-                // The next road comes from path search; MakeShitWork inside ChooseRoad then resets
-                // direction and position for it.
+                // The next road comes from path search; StartFromNearerEnd inside ChooseRoad then
+                // resets direction and position for it.
                 ChooseRoad();
                 SetCurve(m_road.mRoadCurve);
             }
@@ -240,7 +240,7 @@ public class PoliceCar : MonoBehaviour {
     /// Same direction choice as Start, rerun after switching road so the car begins at whichever
     /// end it is nearer.
     /// </summary>
-    void MakeShitWork() {
+    void StartFromNearerEnd() {
         if (Vector3.Distance(transform.position, m_road.mEnd.transform.position) < Vector3.Distance(transform.position, m_road.mStart.transform.position))
         {
             goingForward = false;
@@ -273,7 +273,7 @@ public class PoliceCar : MonoBehaviour {
 
         if (targetEnemy != null) {
             m_road = GetComponent<s_astar>().NextNode(m_curIntersection, targetEnemy.GetComponent<EnemyCar>().m_destination);
-            MakeShitWork();
+            StartFromNearerEnd();
         }
     }
 }
