@@ -121,8 +121,8 @@ public class CarManager : MonoBehaviour
 		public void SpawnCar (Intersection intersectionToSpawnAt)
 		{
 				if (currCarCount < maxCars) {
-						GameObject cac = (GameObject)Instantiate (mCar, intersectionToSpawnAt.transform.position, Quaternion.identity);
-						Car thecar = cac.GetComponent<Car> ();
+						GameObject newCar = (GameObject)Instantiate (mCar, intersectionToSpawnAt.transform.position, Quaternion.identity);
+						Car thecar = newCar.GetComponent<Car> ();
 						thecar.m_road = intersectionToSpawnAt.mConnection [Random.Range (0, intersectionToSpawnAt.mConnection.Length)];
 						thecar.m_road.AddCar (thecar.gameObject);
 						currCarCount++;
@@ -130,9 +130,9 @@ public class CarManager : MonoBehaviour
 						RaycastHit hit = new RaycastHit ();
 						// A car that spawns overlapping another within its own length is removed
 						// immediately, with no exit reported.
-						if (Physics.Raycast (cac.transform.position, cac.transform.forward, out hit, cac.renderer.GetComponent<MeshFilter> ().mesh.bounds.size.z)) {
+						if (Physics.Raycast (newCar.transform.position, newCar.transform.forward, out hit, newCar.renderer.GetComponent<MeshFilter> ().mesh.bounds.size.z)) {
 								if (hit.collider.tag == "Car" || hit.collider.tag == "Police" || hit.collider.tag == "Criminal") {
-										RemoveCar (cac);
+										RemoveCar (newCar);
 								}
 						}
 				}

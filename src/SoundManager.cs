@@ -56,9 +56,9 @@ public class SoundManager : MonoBehaviour {
 		bool returnVal = false;
 		// Range(0,100) gives 0 to 99, so with 50 the check passes for 0 to 49, which is 50 of 100
 		// rolls.
-		int num = Random.Range(0,100);
+		int roll = Random.Range(0,100);
 
-		if(num < percentForVoiceOver)
+		if(roll < percentForVoiceOver)
 		{
 			returnVal = true;
 		}

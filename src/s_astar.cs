@@ -100,13 +100,13 @@ public class s_astar : MonoBehaviour {
             float dis_X = (_dest.transform.position - nodes[i].transform.position).x;
             float dis_Z = (_dest.transform.position - nodes[i].transform.position).z;
             int H = (int)(Mathf.Abs(dis_X) + Mathf.Abs(dis_Z));
-            int single = F + H;
+            int cost = F + H;
 
             // fitness
-            if (lowestF == -1 || single < lowestF)
+            if (lowestF == -1 || cost < lowestF)
             {
                 bestNode = i;
-                lowestF = single;
+                lowestF = cost;
             }
         }
 
