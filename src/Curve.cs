@@ -58,8 +58,6 @@ public class Curve : MonoBehaviour
 		public Vector3 GetPosition (float weight)
 		{	
 				if (allPointsLegit() && points.Length > 1) {
-						Vector3 result = Vector3.zero;
-		
 						Vector3[] tempArray = new Vector3[points.Length];
 						for (int i = 0; i < tempArray.Length; i++) {
 								tempArray [i] = points [i].transform.position;
@@ -75,9 +73,7 @@ public class Curve : MonoBehaviour
 								tempArray = iterationArray;
 						}
 		
-						result = iterationArray [0];
-		
-						return result;
+						return iterationArray [0];
 				}
 				// With fewer than two valid points the object's own position stands in for every
 				// weight.

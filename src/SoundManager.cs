@@ -25,7 +25,7 @@ public class SoundManager : MonoBehaviour {
 	void Start () 
 	{
 		//Create the audio sources
-		VoiceOver = gameObject.AddComponent<AudioSource>() as AudioSource;
+		VoiceOver = gameObject.AddComponent<AudioSource>();
 
 		//Set volumes
 		VoiceOver.volume = voiceOverVolume;
