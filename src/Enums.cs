@@ -2,11 +2,11 @@ using UnityEngine;
 
 
 //Actual enums begin here
+/// <summary>
+/// Which direction traffic may go through an intersection; Block stops it.
+/// </summary>
 public enum TrafficDirection
 {
-	/// <summary>
-	/// Which direction traffic may go through an intersection; Block stops it.
-	/// </summary>
 	Horizontal,
 	Vertical,
 	Block
