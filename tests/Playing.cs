@@ -65,7 +65,7 @@ public abstract class Playing : IDisposable {
 	/// The rating as the top bar showed it in the last frame.
 	/// </summary>
 	protected static int Rating () {
-		int at = Engine.mGUI.IndexOf (Engine.mGUI.Find (d => d.StartsWith ("label \"Mayor Rating: \"")));
+		int at = Engine.mGUI.FindIndex (d => d.StartsWith ("label \"Mayor Rating: \""));
 		return int.Parse (Engine.mGUI [at + 1].Split ('"') [1]);
 	}
 
