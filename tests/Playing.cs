@@ -35,15 +35,17 @@ public abstract class Playing : IDisposable {
 	}
 
 	/// <summary>
-	/// The city with no traffic or chases of its own, its first frame run, for a test to bring its own.
+	/// The city with no traffic or chases of its own, its first frame run, for a test to bring its own;
+	/// adjust, if given, changes the manager before that frame.
 	/// </summary>
-	protected static CarManager QuietCity () {
+	protected static CarManager QuietCity (Action<CarManager> adjust = null) {
 		Engine.LoadLevel ("MegaCity");
 		CarManager manager = Find<CarManager> ("_CarManager");
 		manager.minCarsToSpawnAtStartPerIntersection = manager.maxCarsToSpawnAtStartPerIntersection = 0;
 		manager.mSpawnRate = 0;
 		manager.minTimeBetweenChases = manager.maxTimeBetweenChases = 1e6f;
 		Find<SoundManager> ("_SoundManager").percentForVoiceOver = 100;
+		adjust?.Invoke (manager);
 		Engine.Frame ();
 		return manager;
 	}

@@ -105,12 +105,11 @@ public class RuleTests : Playing {
 	/// </summary>
 	[Fact]
 	public void ChasesComeOneAtATimeWhateverCarsLeaveAndOneExitIsEnough () {
-		Engine.LoadLevel ("MegaCity");
-		CarManager manager = Find<CarManager> ("_CarManager");
-		manager.minCarsToSpawnAtStartPerIntersection = manager.maxCarsToSpawnAtStartPerIntersection = 0;
-		manager.mSpawnRate = 120;
-		manager.maxChases = 1;
-		manager.minTimeBetweenChases = manager.maxTimeBetweenChases = 1;
+		CarManager manager = QuietCity (traffic => {
+			traffic.mSpawnRate = 120;
+			traffic.maxChases = 1;
+			traffic.minTimeBetweenChases = traffic.maxTimeBetweenChases = 1;
+		});
 		GameObject criminal = null;
 		int most = 0, chases = 0;
 		for (int i = 0; i < 90 / Engine.step; i++) {
@@ -201,12 +200,10 @@ public class RuleTests : Playing {
 	public void TrafficStartsAtTheCrossingsThenEntersAtExitsAfterTheIntroductionUpToTheMaximum () {
 		Play ("MegaCity");
 		Assert.Equal (Find<CarManager> ("_CarManager").maxCars, GameObject.FindGameObjectsWithTag ("Car").Length);
-		Engine.LoadLevel ("MegaCity");
-		CarManager manager = Find<CarManager> ("_CarManager");
-		manager.minCarsToSpawnAtStartPerIntersection = manager.maxCarsToSpawnAtStartPerIntersection = 0;
-		manager.minTimeBetweenChases = manager.maxTimeBetweenChases = 1e6f;
-		manager.mSpawnRate = 60;
-		manager.maxCars = 2;
+		CarManager manager = QuietCity (traffic => {
+			traffic.mSpawnRate = 60;
+			traffic.maxCars = 2;
+		});
 		Engine.Run (1.9f);
 		Assert.Empty (GameObject.FindGameObjectsWithTag ("Car"));
 		RunUntil (() => GameObject.FindGameObjectWithTag ("Car") != null, 1.5f);
