@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public enum TrafficDirection
 {
-	Horizontal,
-	Vertical,
-	Block
+	Horizontal = 0,   // East-West pointing
+	Vertical = 1,  // North-South pointing
+	Block = 2   // Horizontal and Vertical both restricted, Disaster assumed.
 }
 
 /// <summary>
